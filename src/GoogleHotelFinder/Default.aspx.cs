@@ -7,11 +7,11 @@ using System.Text.RegularExpressions;
 
 using Newtonsoft.Json;
 
-using GlobalLibrary.Common.Enums;
+using static GlobalLibrary.Common.Enums;
 using SyriRen.Objects;
 using LORLAZO_NewLibrary.ObjectFactory;
 using LORLAZO_NewLibrary.Common;
-using LORLAZO_NewLibrary.Common.TordatorEnums;
+using static LORLAZO_NewLibrary.Common.TordatorEnums;
 using LORLAZO_NewLibrary.Common.TordatorTools;
 using LORLAZO_NewLibrary.Common.HTTP;
 using LORLAZO_NewLibrary.DataAccess.Context;

@@ -3,7 +3,7 @@ namespace SyriRen.Objects
   using System;
   using System.Web;
   using LORLAZO_NewLibrary.ObjectFactory;
-  using GlobalLibrary.Common.Enums;
+  using static GlobalLibrary.Common.Enums;
   using GlobalLibrary.Common.Tools;
   using GlobalLibrary.DBAccess;
   using GlobalLibrary.Objects;

@@ -6,7 +6,7 @@ namespace SyriRen.Objects
   using System.Linq;
   using System.Text.RegularExpressions;
   using System.Web;
-  using LORLAZO_NewLibrary.Common.TordatorEnums;
+  using static LORLAZO_NewLibrary.Common.TordatorEnums;
   using LORLAZO_NewLibrary.Objects.Distribution;
   using SyriRen.Linq;
   using LORLAZO_NewLibrary.ObjectFactory;

@@ -7,7 +7,7 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using LORLAZO_NewLibrary.Common.DirsEnums;
+using static LORLAZO_NewLibrary.Common.DirsEnums;
 using LORLAZO_NewLibrary.Objects;
 using LORLAZO_NewLibrary.Objects.Common;
 using LORLAZO_NewLibrary.Objects.Search;

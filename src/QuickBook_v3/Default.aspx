@@ -1,0 +1,4 @@
+<%@ Page Language="C#" Inherits="SyriRen.QuickBook_v3._Default" %><% try { var scripts = WriteScripts(); var html = WriteHtml(); %>document.write('<%= HttpUtility.JavaScriptStringEncode(scripts) %>');
+document.write('<%= HttpUtility.JavaScriptStringEncode(html) %>');
+<%= WriteStyles() %>
+<% } catch (Exception ex) { ShowError(ex.Message); } %>

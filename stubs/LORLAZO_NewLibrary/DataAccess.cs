@@ -1,0 +1,131 @@
+// Stand-in for the maker's LORLAZO_NewLibrary assembly, which is not served anywhere: its LINQ to SQL
+// context of the TORDATOR database and the widget settings, with only the members that src/ calls.
+namespace LORLAZO_NewLibrary.DataAccess.Context
+{
+  using System.Configuration;
+  using System.Data.Linq;
+  using System.Data.Linq.Mapping;
+  using LORLAZO_NewLibrary.DataAccess.Linq;
+
+  [Database(Name = "TORDATOR_TO")]
+  public class TORDATOR_TODataContext : DataContext
+  {
+    public TORDATOR_TODataContext() :
+        base(ConfigurationManager.ConnectionStrings["TORDATOR_TOConnectionString1"].ConnectionString)
+    {
+    }
+
+    public Table<ds_WD_Instanzen> ds_WD_Instanzen { get { return GetTable<ds_WD_Instanzen>(); } }
+    public Table<ds_WD_Data> ds_WD_Data { get { return GetTable<ds_WD_Data>(); } }
+    public Table<ds_WD_Settings> ds_WD_Settings { get { return GetTable<ds_WD_Settings>(); } }
+    public Table<ds_DM_HotelIDs> ds_DM_HotelIDs { get { return GetTable<ds_DM_HotelIDs>(); } }
+  }
+}
+
+namespace LORLAZO_NewLibrary.DataAccess.Linq
+{
+  using System;
+  using System.Collections.Generic;
+  using System.Data;
+  using System.Data.Linq.Mapping;
+  using System.Linq;
+  using GlobalLibrary.DBAccess;
+  using static GlobalLibrary.Common.Enums;
+  using static LORLAZO_NewLibrary.Common.TordatorEnums;
+
+  /// <summary>
+  /// A widget of a hotel.
+  /// </summary>
+  [Table(Name = "dbo.ds_WD_Instanzen")]
+  public class ds_WD_Instanzen
+  {
+    [Column(IsPrimaryKey = true)] public Guid GUID { get; set; }
+    [Column] public Guid WidgetID { get; set; }
+    [Column] public int KNr { get; set; }
+  }
+
+  [Table(Name = "dbo.ds_WD_Data")]
+  public class ds_WD_Data
+  {
+    [Column(IsPrimaryKey = true)] public Guid GUID { get; set; }
+    [Column] public Guid InstanzID { get; set; }
+  }
+
+  /// <summary>
+  /// A setting of a hotel's widget; a null Sprache holds for every language.
+  /// </summary>
+  [Table(Name = "dbo.ds_WD_Settings")]
+  public class ds_WD_Settings
+  {
+    [Column(IsPrimaryKey = true)] public Guid GUID { get; set; }
+    [Column] public Guid WidgetID { get; set; }
+    [Column] public int KNr { get; set; }
+    [Column] public string Key { get; set; }
+    [Column] public string Value { get; set; }
+    [Column] public int? Sprache { get; set; }
+  }
+
+  [Table(Name = "dbo.ds_DM_HotelIDs")]
+  public class ds_DM_HotelIDs
+  {
+    [Column(IsPrimaryKey = true)] public Guid GUID { get; set; }
+    [Column] public int? KNr { get; set; }
+    [Column] public int ChannelID { get; set; }
+    [Column] public bool? Activ { get; set; }
+  }
+
+  public class sp_WD_Instanz_LadenResult
+  {
+    public string Key { get; set; }
+    public string Value { get; set; }
+  }
+
+  public class WidgetInfo
+  {
+    private readonly List<Tuple<sp_WD_Instanz_LadenResult, int?>> _settings = new List<Tuple<sp_WD_Instanz_LadenResult, int?>>();
+
+    /// <summary>
+    /// The setting in that language, else the one for every language, else null.
+    /// </summary>
+    public sp_WD_Instanz_LadenResult Get(string key, Languages language)
+    {
+      var settings = _settings.Where(o => o.Item1.Key == key).OrderBy(o => o.Item2.HasValue ? 0 : 1);
+      return settings.Where(o => o.Item2 == null || o.Item2 == (int)language).Select(o => o.Item1).FirstOrDefault();
+    }
+
+    internal void Add(sp_WD_Instanz_LadenResult setting, int? language)
+    {
+      _settings.Add(Tuple.Create(setting, language));
+    }
+  }
+
+  public static class sp_WD_Instanz_Laden
+  {
+    /// <summary>
+    /// The settings of the hotel's widget with that GUID.
+    /// </summary>
+    public static WidgetInfo Load(Guid widgetId, int knr, Languages language)
+    {
+      return Load(widgetId, null, knr);
+    }
+
+    /// <summary>
+    /// The settings of the hotel's first widget of that type.
+    /// </summary>
+    public static WidgetInfo Load(WidgetTypes type, int knr, Languages language)
+    {
+      return Load(null, (int)type, knr);
+    }
+
+    private static WidgetInfo Load(Guid? widgetId, int? type, int knr)
+    {
+      var rows = DataAccessClass.StoredProcTordator("sp_WD_Instanz_Laden", new[] { "@IN_WidgetID", "@IN_WidgetTyp", "@IN_KNr" }, new object[] { widgetId, type, knr }).Tables[0].Rows;
+      var info = new WidgetInfo();
+      foreach (DataRow row in rows)
+      {
+        info.Add(new sp_WD_Instanz_LadenResult { Key = (string)row["Key"], Value = row["Value"] as string }, row["Sprache"] as int?);
+      }
+      return info;
+    }
+  }
+}
