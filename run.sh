@@ -42,18 +42,21 @@ build() {
   dotnet build stubs/Tocc/Tocc.csproj -nologo -v q -o "$RUN/tocc"
 }
 
+# Ends what an earlier start left running, from this checkout or another.
 stop() {
-  for pid in "$RUN"/*.pid; do
-    [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true
-    rm -f "$pid"
-  done
+  pkill -f "nginx -c .*/.run/nginx.conf" || true
+  pkill -f "fastcgi-mono-server4.exe /applications=" || true
+  pkill -f "tocc/Tocc.exe http://127.0.0.1:8081/" || true
+  rm -f "$RUN"/*.pid
   sleep 1
 }
 
 start() {
   stop
-  (cd "$RUN" && nohup mono tocc/Tocc.exe http://127.0.0.1:8081/ "$RUN/tocc-data" > tocc.log 2>&1 & echo $! > "$RUN/tocc.pid")
-  (cd "$RUN" && MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:9000 > fastcgi.log 2>&1 & echo $! > "$RUN/fastcgi.pid")
+  cd "$RUN"
+  nohup mono tocc/Tocc.exe http://127.0.0.1:8081/ "$RUN/tocc-data" > tocc.log 2>&1 &
+  MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:9000 > fastcgi.log 2>&1 &
+  cd "$ROOT"
   cat > "$RUN/nginx.conf" <<CONF
 worker_processes 1;
 pid $RUN/nginx.pid;

@@ -83,10 +83,21 @@ namespace GlobalLibrary.DBAccess
         var result = new ExtendedDataSet();
         using (var reader = command.ExecuteReader())
         {
-          while (!reader.IsClosed && reader.FieldCount > 0)
+          do
           {
-            result.Tables.Add().Load(reader);
-          }
+            if (reader.FieldCount == 0) continue;
+            var table = result.Tables.Add();
+            for (int i = 0; i < reader.FieldCount; i++)
+            {
+              table.Columns.Add(reader.GetName(i), reader.GetFieldType(i));
+            }
+            while (reader.Read())
+            {
+              var row = new object[reader.FieldCount];
+              reader.GetValues(row);
+              table.Rows.Add(row);
+            }
+          } while (reader.NextResult());
         }
         return result;
       }
