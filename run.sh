@@ -26,7 +26,7 @@ database() {
 # api.tocc.example points at this machine, with a certificate of a CA that Mono and the system trust.
 tocc_host() {
   grep -q "api.tocc.example" /etc/hosts || echo "127.0.0.1 api.tocc.example" >> /etc/hosts
-  if [ ! -f "$RUN/tocc.crt" ]; then
+  if ! openssl verify -CAfile /etc/ssl/certs/ca-certificates.crt "$RUN/tocc.crt" >/dev/null 2>&1; then
     openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj "/CN=SyriRen test CA" -keyout "$RUN/ca.key" -out "$RUN/ca.crt" 2>/dev/null
     openssl req -newkey rsa:2048 -nodes -subj "/CN=api.tocc.example" -keyout "$RUN/tocc.key" -out "$RUN/tocc.csr" 2>/dev/null
     printf "subjectAltName=DNS:api.tocc.example\n" > "$RUN/tocc.ext"

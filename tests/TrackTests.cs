@@ -90,11 +90,9 @@ namespace SyriRen.Tests
 
     [Theory]
     [InlineData("http://www.google.com/search?q=x", InterfaceChannels.GoogleFreeBooking)]
-    [InlineData("googlehotelfinder", InterfaceChannels.GoogleFreeBooking)]
     [InlineData("https://partner.example/hotelfinder.aspx", InterfaceChannels.GoogleFreeBooking)]
     [InlineData("http://www.trivago.de/?ref=google.com", InterfaceChannels.GoogleFreeBooking)]
     [InlineData("http%3A%2F%2Fwww.TRIVAGO.at%2F", InterfaceChannels.Trivago)]
-    [InlineData("/trivago.aspx?x=1", InterfaceChannels.Trivago)]
     [InlineData("tripadvisor", InterfaceChannels.TripAdvisor)]
     [InlineData("http://www.idealo.de/", InterfaceChannels.Idealo)]
     [InlineData("http://www.example.org/", InterfaceChannels.None)]

@@ -74,28 +74,26 @@ namespace LORLAZO_NewLibrary.DataAccess.Linq
     [Column] public bool? Activ { get; set; }
   }
 
+  /// <summary>
+  /// A row of sp_WD_Instanz_Laden: a widget setting; a null Sprache holds for every language.
+  /// </summary>
   public class sp_WD_Instanz_LadenResult
   {
     public string Key { get; set; }
     public string Value { get; set; }
+    public int? Sprache { get; set; }
   }
 
   public class WidgetInfo
   {
-    private readonly List<Tuple<sp_WD_Instanz_LadenResult, int?>> _settings = new List<Tuple<sp_WD_Instanz_LadenResult, int?>>();
+    internal readonly List<sp_WD_Instanz_LadenResult> Settings = new List<sp_WD_Instanz_LadenResult>();
 
     /// <summary>
     /// The setting in that language, else the one for every language, else null.
     /// </summary>
     public sp_WD_Instanz_LadenResult Get(string key, Languages language)
     {
-      var settings = _settings.Where(o => o.Item1.Key == key).OrderBy(o => o.Item2.HasValue ? 0 : 1);
-      return settings.Where(o => o.Item2 == null || o.Item2 == (int)language).Select(o => o.Item1).FirstOrDefault();
-    }
-
-    internal void Add(sp_WD_Instanz_LadenResult setting, int? language)
-    {
-      _settings.Add(Tuple.Create(setting, language));
+      return Settings.Where(o => o.Key == key && (o.Sprache == null || o.Sprache == (int)language)).OrderBy(o => o.Sprache == null).FirstOrDefault();
     }
   }
 
@@ -123,7 +121,7 @@ namespace LORLAZO_NewLibrary.DataAccess.Linq
       var info = new WidgetInfo();
       foreach (DataRow row in rows)
       {
-        info.Add(new sp_WD_Instanz_LadenResult { Key = (string)row["Key"], Value = row["Value"] as string }, row["Sprache"] as int?);
+        info.Settings.Add(new sp_WD_Instanz_LadenResult { Key = (string)row["Key"], Value = row["Value"] as string, Sprache = row["Sprache"] as int? });
       }
       return info;
     }

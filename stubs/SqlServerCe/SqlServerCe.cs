@@ -16,8 +16,6 @@ namespace System.Data.SqlServerCe
     public static readonly SqlCeProviderFactory Instance = new SqlCeProviderFactory();
 
     public override DbConnection CreateConnection() { return new SqlCeConnection(); }
-    public override DbCommand CreateCommand() { return new SqlCeCommand(); }
-    public override DbParameter CreateParameter() { return new MySqlParameter(); }
   }
 
   public sealed class SqlCeConnection : DbConnection
