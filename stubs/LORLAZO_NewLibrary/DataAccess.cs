@@ -52,7 +52,7 @@ namespace LORLAZO_NewLibrary.DataAccess.Linq
   }
 
   /// <summary>
-  /// A setting of a hotel's widget; a null Sprache holds for every language.
+  /// A setting of a hotel's widget.
   /// </summary>
   [Table(Name = "dbo.ds_WD_Settings")]
   public class ds_WD_Settings
@@ -62,7 +62,6 @@ namespace LORLAZO_NewLibrary.DataAccess.Linq
     [Column] public int KNr { get; set; }
     [Column] public string Key { get; set; }
     [Column] public string Value { get; set; }
-    [Column] public int? Sprache { get; set; }
   }
 
   [Table(Name = "dbo.ds_DM_HotelIDs")]
