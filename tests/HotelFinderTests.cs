@@ -25,7 +25,7 @@ namespace SyriRen.Tests
     [Fact]
     public void TrivagoReferrerGetsTheInlineButtonAndIsTracked()
     {
-      var script = Finder("bmid=501&mode=Referrer", "http://localhost:8080/trivago.aspx?x=1");
+      var script = Finder("bmid=5&mode=Referrer", "http://localhost:8080/trivago.aspx?x=1");
       var trackingId = Variable(script, "lorlazo_trackingId");
       Assert.Contains("/resources/js/lorlazo.hotelfinder.min.js", script);
       Assert.Contains("/resources/js/jquery-1.9.0.min.js", script);
@@ -41,16 +41,35 @@ namespace SyriRen.Tests
     [Fact]
     public void TripAdvisorReferrerIsRedirectedToTheWidgetUrl()
     {
-      var script = Finder("bmid=501&mode=Referrer", "http://localhost:8080/tripadvisor.aspx");
+      var script = Finder("bmid=6&mode=Referrer", "http://localhost:8080/tripadvisor.aspx");
       Assert.Equal("Redirect", Variable(script, "lorlazo_tracker_status"));
       Assert.Equal("https://www.hotel-seeblick.example/tripadvisor", Variable(script, "lorlazo_tracker_redirectUrl"));
       Assert.DoesNotContain("lorlazo-hotelfinder-button", script);
     }
 
     [Fact]
+    public void GoogleHotelFinderReferralIsRedirectedAndCharged()
+    {
+      var arrival = DateTime.Today.AddDays(3);
+      var dates = "&arrival=" + arrival.ToString("yyyy-MM-dd") + "&departure=" + arrival.AddDays(2).ToString("yyyy-MM-dd");
+      var script = Finder("bmid=5" + dates, "https://www.google.example/hotelfinder.aspx");
+      Assert.Equal("Redirect", Variable(script, "lorlazo_tracker_status"));
+      Assert.Equal("https://ibe3.booking.example/channels/seeblick/hotelfinder.aspx", Variable(script, "lorlazo_tracker_redirectUrl"));
+      var trackingId = Variable(script, "lorlazo_trackingId");
+      Assert.Equal(36, Site.Rows("SELECT ChannelID FROM ds_DM_Tracking WHERE GUID = @p0 AND KNr = 1001", trackingId).Single()[0]);
+      var charge = Site.Rows("SELECT Wert, CheckIn FROM ds_DM_BudgetTracking WHERE GUIDTracking = @p0", trackingId).Single();
+      Assert.Equal(new object[] { 13.5, arrival }, charge);
+
+      // IBE version 4: the hand-off URL first, then the channel's site as the redirect
+      var redirects = Regex.Matches(Finder("bmid=7" + dates, "https://www.google.example/hotelfinder.aspx"), "var lorlazo_tracker_redirectUrl = '([^']*)';");
+      Assert.Contains("lorlazo_meta_track_id=", redirects[0].Groups[1].Value);
+      Assert.Equal("http://www.hotel-seeblick.example/buchen", redirects[1].Groups[1].Value);
+    }
+
+    [Fact]
     public void InactiveTrackerAnswersNothing()
     {
-      var script = Finder("bmid=501&mode=Referrer", "http://localhost:8080/idealo.aspx");
+      var script = Finder("bmid=5&mode=Referrer", "http://localhost:8080/idealo.aspx");
       Assert.Equal("document.write('');document.write('');", Regex.Replace(script, @"\s", ""));
     }
 
@@ -60,7 +79,7 @@ namespace SyriRen.Tests
       var script = Finder("mode=LandingPage&site_url=hotel.example");
       Assert.Equal("http://hotel.example", Variable(script, "lorlazo_siteUrl"));
       Assert.Equal("LandingPage", Variable(script, "lorlazo_mode"));
-      script = Finder("bmid=501&mode=LandingPage");
+      script = Finder("bmid=5&mode=LandingPage");
       Assert.StartsWith("https://ibe.booking.example/channels/seeblick/default.aspx?trackingid=" + Variable(script, "lorlazo_trackingId"), Variable(script, "lorlazo_targetUrl"));
     }
   }
@@ -76,7 +95,7 @@ namespace SyriRen.Tests
     /// </summary>
     private static Tuple<string, string, JObject> HandOff(string query)
     {
-      var script = Regex.Unescape(Site.Text("/GoogleHotelFinder/Default.aspx?property_id=1001&bmid=503&mode=LandingPage&" + query));
+      var script = Regex.Unescape(Site.Text("/GoogleHotelFinder/Default.aspx?property_id=1001&bmid=7&mode=LandingPage&" + query));
       var redirectUrl = Regex.Match(script, "var lorlazo_tracker_redirectUrl = '([^']*)';").Groups[1].Value;
       var trackId = HttpUtility.ParseQueryString(new Uri(redirectUrl).Query)["lorlazo_meta_track_id"];
       var kept = Path.Combine(Path.GetDirectoryName(typeof(MetaSearchTests).Assembly.Location), "../../../../.run/tocc-data", trackId + ".json");

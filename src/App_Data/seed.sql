@@ -1,14 +1,14 @@
--- Demo data: hotel 1001 (Hotel Seeblick) with channels, rooms, rates for the coming 30 days, labels in
--- German (1) and English (2), its distribution accounts and its hotel-finder widgets; hotel 1002 has
--- no channel.
+-- Demo data: hotel 1001 (Hotel Seeblick) with channels (each under its BMID), rooms, rates for the
+-- coming 30 days, labels in German (1) and English (2), its distribution accounts and its hotel-finder
+-- widgets; hotel 1002 has no channel.
 USE dbo;
 INSERT INTO ds_Hotels VALUES (1001, 'Hotel Seeblick', 'EUR'), (1002, 'Pension Waldrand', 'CHF');
 
-INSERT INTO ds_Channels VALUES (501, 1001, TRUE), (502, 1001, TRUE), (503, 1001, TRUE);
+INSERT INTO ds_Channels VALUES (5, 1001, TRUE), (6, 1001, TRUE), (7, 1001, TRUE);
 INSERT INTO ds_ChannelConfig VALUES
-  (501, 'KNr', '1001'), (501, 'VNr', '1001'), (501, 'BMID', '5'), (501, 'Version', '1'), (501, 'Verzeichnis', 'seeblick'), (501, 'Channel', 'www.hotel-seeblick.example'),
-  (502, 'KNr', '1001'), (502, 'VNr', '1001'), (502, 'BMID', '6'), (502, 'Version', '2'), (502, 'Verzeichnis', 'seeblick-yield'), (502, 'Channel', 'www.hotel-seeblick.example'),
-  (503, 'KNr', '1001'), (503, 'VNr', '1001'), (503, 'BMID', '7'), (503, 'Version', '4'), (503, 'Verzeichnis', 'seeblick-v4'), (503, 'Channel', 'www.hotel-seeblick.example/buchen');
+  (5, 'KNr', '1001'), (5, 'VNr', '1001'), (5, 'BMID', '5'), (5, 'Version', '1'), (5, 'Verzeichnis', 'seeblick'), (5, 'Channel', 'www.hotel-seeblick.example'),
+  (6, 'KNr', '1001'), (6, 'VNr', '1001'), (6, 'BMID', '6'), (6, 'Version', '2'), (6, 'Verzeichnis', 'seeblick-yield'), (6, 'Channel', 'www.hotel-seeblick.example'),
+  (7, 'KNr', '1001'), (7, 'VNr', '1001'), (7, 'BMID', '7'), (7, 'Version', '4'), (7, 'Verzeichnis', 'seeblick-v4'), (7, 'Channel', 'www.hotel-seeblick.example/buchen');
 
 INSERT INTO ds_Zimmer VALUES (1, 1001, 1, TRUE), (2, 1001, 2, TRUE), (3, 1001, 4, TRUE);
 
@@ -47,15 +47,18 @@ INSERT INTO ds_DM_HotelIDs VALUES
   ('0b7e3c51-6f1e-4d59-9a51-2a0c4c1e1004', 1001, 37, 'I-1001', 'Hotel Seeblick', 5, FALSE, 5, 0, NOW());
 INSERT INTO ds_DM_Kostenbaum VALUES (30, 1001, NULL, 1.50, TRUE), (30, 1001, 'DE', 2.00, TRUE), (30, 1001, 'AT', 2.50, FALSE);
 
--- Hotel-finder widgets of hotel 1001: Trivago inline, TripAdvisor redirect, Idealo inactive.
+-- Hotel-finder widgets of hotel 1001: Trivago inline, TripAdvisor redirect, Idealo inactive, Google Hotel
+-- Finder redirect to the page's own URL.
 INSERT INTO ds_WD_Instanzen VALUES
   ('5a0d1c7e-0000-4000-8000-000000000001', '109d6969-52d4-4c0f-89e7-e953707c4fef', 1, 1001),
   ('5a0d1c7e-0000-4000-8000-000000000002', '89977b55-33c8-4a1d-b985-7dcdbbd5cb88', 1, 1001),
-  ('5a0d1c7e-0000-4000-8000-000000000003', 'fd12cf79-f547-41f2-aa04-c8ddb859f490', 1, 1001);
+  ('5a0d1c7e-0000-4000-8000-000000000003', 'fd12cf79-f547-41f2-aa04-c8ddb859f490', 1, 1001),
+  ('5a0d1c7e-0000-4000-8000-000000000004', 'f12e10f2-bebe-4b2b-b550-b99d29dbd45c', 1, 1001);
 INSERT INTO ds_WD_Data VALUES
   ('6b1e2d8f-0000-4000-8000-000000000001', '5a0d1c7e-0000-4000-8000-000000000001'),
   ('6b1e2d8f-0000-4000-8000-000000000002', '5a0d1c7e-0000-4000-8000-000000000002'),
-  ('6b1e2d8f-0000-4000-8000-000000000003', '5a0d1c7e-0000-4000-8000-000000000003');
+  ('6b1e2d8f-0000-4000-8000-000000000003', '5a0d1c7e-0000-4000-8000-000000000003'),
+  ('6b1e2d8f-0000-4000-8000-000000000004', '5a0d1c7e-0000-4000-8000-000000000004');
 INSERT INTO ds_WD_Settings VALUES
   (UUID(), '109d6969-52d4-4c0f-89e7-e953707c4fef', 1001, 'Mode', 'Inline', NULL),
   (UUID(), '109d6969-52d4-4c0f-89e7-e953707c4fef', 1001, 'Label', 'Direkt beim Hotel buchen', 1),
@@ -64,4 +67,6 @@ INSERT INTO ds_WD_Settings VALUES
   (UUID(), '109d6969-52d4-4c0f-89e7-e953707c4fef', 1001, 'StyleTop', '40%', NULL),
   (UUID(), '89977b55-33c8-4a1d-b985-7dcdbbd5cb88', 1001, 'Mode', 'Redirect', NULL),
   (UUID(), '89977b55-33c8-4a1d-b985-7dcdbbd5cb88', 1001, 'Url', 'https://www.hotel-seeblick.example/tripadvisor', NULL),
-  (UUID(), 'fd12cf79-f547-41f2-aa04-c8ddb859f490', 1001, 'Mode', 'Inactive', NULL);
+  (UUID(), 'fd12cf79-f547-41f2-aa04-c8ddb859f490', 1001, 'Mode', 'Inactive', NULL),
+  (UUID(), 'f12e10f2-bebe-4b2b-b550-b99d29dbd45c', 1001, 'Mode', 'Redirect', NULL),
+  (UUID(), 'f12e10f2-bebe-4b2b-b550-b99d29dbd45c', 1001, 'Url', '', NULL);
