@@ -66,17 +66,22 @@ namespace SyriRen.Tests
       Assert.Equal("http://www.hotel-seeblick.example/buchen", redirects[1].Groups[1].Value);
     }
 
-    [Fact]
-    public void InactiveTrackerAnswersNothing()
+    [Theory]
+    [InlineData("property_id=1001&bmid=5&mode=Referrer", "http://localhost:8080/idealo.aspx")]
+    [InlineData("property_id=1002&mode=Referrer", null)]
+    public void InactiveTrackerAnswersNothing(string query, string referer)
     {
-      var script = Finder("bmid=5&mode=Referrer", "http://localhost:8080/idealo.aspx");
+      // hotel 1002 has no tracker widget, so no Mode setting
+      var script = Site.Text("/GoogleHotelFinder/Default.aspx?" + query, referer);
       Assert.Equal("document.write('');document.write('');", Regex.Replace(script, @"\s", ""));
     }
 
     [Fact]
     public void LandingPageGetsSiteAndTargetUrl()
     {
-      var script = Finder("mode=LandingPage&site_url=hotel.example");
+      // a referring page on this machine is not fetched, so jQuery is included
+      var script = Finder("mode=LandingPage&site_url=hotel.example", "http://localhost:8080/QuickBook/Default.aspx?property_id=1001");
+      Assert.Contains("/resources/js/jquery-1.9.0.min.js", script);
       Assert.Equal("http://hotel.example", Variable(script, "lorlazo_siteUrl"));
       Assert.Equal("LandingPage", Variable(script, "lorlazo_mode"));
       script = Finder("bmid=5&mode=LandingPage");
@@ -125,6 +130,7 @@ namespace SyriRen.Tests
       Assert.Equal(DateTime.Parse(Departure), (DateTime)interchange["DepartureDate"]);
       Assert.Equal("en-US", (string)interchange["Language"]);
       Assert.Equal("EUR", (string)interchange["Currency"]);
+      Assert.Equal(1001, (int)HandOff("currency=EUR").Item3["PropertyId"]);
     }
   }
 }

@@ -151,8 +151,15 @@ namespace SyriRen.GoogleHotelFinder
                         {
                             _metaSearchInterchange.PropertyId = Convert.ToInt32(propertyId);
                         }
-                        _metaSearchInterchange.ArrivalDate = DateTime.Parse(Request.QueryString["arrival"]);
-                        _metaSearchInterchange.DepartureDate = DateTime.Parse(Request.QueryString["departure"]);
+                        DateTime date;
+                        if (DateTime.TryParse(Request.QueryString["arrival"], out date))
+                        {
+                            _metaSearchInterchange.ArrivalDate = date;
+                        }
+                        if (DateTime.TryParse(Request.QueryString["departure"], out date))
+                        {
+                            _metaSearchInterchange.DepartureDate = date;
+                        }
                         _metaSearchInterchange.ChannelId = Convert.ToInt32(Request.QueryString["interfaceChannelid"]);
                         _metaSearchInterchange.Language = Request.QueryString["language"];
                         _metaSearchInterchange.Currency = Request.QueryString["currency"];
@@ -168,7 +175,7 @@ namespace SyriRen.GoogleHotelFinder
             get
             {
                 TrackerStatusTypes result;
-                String value = WidgetInfo.Get("Mode", ContentLanguage).Value;
+                String value = WidgetInfo.Get("Mode", ContentLanguage)?.Value;
                 if (!Enum.TryParse(value, true, out result))
                 {
                     return TrackerStatusTypes.Inactive;
@@ -642,7 +649,7 @@ namespace SyriRen.GoogleHotelFinder
 
                 try
                 {
-                    if (UrlReferrer != null && UrlReferrer.Host != Request.Url.Host)
+                    if (UrlReferrer != null && UrlReferrer.Host != Request.Url.Host && IsPublicWebUrl(UrlReferrer))
                     {
                         var client = new WebClient();
                         var content = client.DownloadString(UrlReferrer.AbsoluteUri);
@@ -716,7 +723,7 @@ namespace SyriRen.GoogleHotelFinder
             }
             if (TrackerStatus == TrackerStatusTypes.Redirect)
             {
-                var redirectUrl = WidgetInfo.Get("Url", ContentLanguage).Value;
+                var redirectUrl = WidgetInfo.Get("Url", ContentLanguage)?.Value;
                 if (string.IsNullOrEmpty(redirectUrl) && Config != null)
                 {
                     if (IsIbeV4)
@@ -746,6 +753,28 @@ namespace SyriRen.GoogleHotelFinder
             {
                 _includes.AppendFormat("<link href=\"{0}/{1}\" rel=\"stylesheet\" type=\"text/css\" />", CssResource, name);
             }
+        }
+
+        /// <summary>
+        /// Whether the URL is http(s) and its host resolves only to public addresses, so that no
+        /// address on the server's own network is fetched.
+        /// </summary>
+        private static bool IsPublicWebUrl(Uri url)
+        {
+            if (url.Scheme != Uri.UriSchemeHttp && url.Scheme != Uri.UriSchemeHttps)
+            {
+                return false;
+            }
+            return Dns.GetHostAddresses(url.DnsSafeHost).All(address =>
+            {
+                var bytes = (address.IsIPv4MappedToIPv6 ? address.MapToIPv4() : address).GetAddressBytes();
+                if (bytes.Length == 16)
+                {
+                    return !IPAddress.IsLoopback(address) && !address.IsIPv6LinkLocal && !address.IsIPv6SiteLocal && (bytes[0] & 0xFE) != 0xFC && !address.Equals(IPAddress.IPv6Any);
+                }
+                return bytes[0] != 0 && bytes[0] != 10 && bytes[0] != 127 && !(bytes[0] == 169 && bytes[1] == 254) && !(bytes[0] == 172 && (bytes[1] & 0xF0) == 16)
+                    && !(bytes[0] == 192 && bytes[1] == 168) && !(bytes[0] == 100 && (bytes[1] & 0xC0) == 64);
+            });
         }
 
         #endregion
