@@ -19,6 +19,7 @@ namespace SyriRen.Tests
     {
       var widget = Widget(page, "property_id=1001&maxCount=3");
       Assert.Contains(script, widget);
+      Assert.Contains("src=\"https://127.0.0.1/resources/js/jquery-2.1.4.min.js\"", widget);
       Assert.Contains("var _submitMode=\"thickbox\",_culture=\"de\",_redirectUrl=\"" + bookingUrl + "\"", widget);
       Assert.Contains("propery_id=\"1001\";", widget);
       Assert.Contains(">Jetzt buchen</div>", widget);
@@ -37,6 +38,7 @@ namespace SyriRen.Tests
       var widget = Widget(page, "property_id=1001&mode=ibe&arrival=2027-01-10&width=600");
       Assert.Contains("width=\"600\"", widget);
       Assert.Matches("src=\"" + Regex.Escape(bookingUrl) + @"\?parentSite=[^""]*&amp;knr=1001&amp;anreise=2027-01-10""", widget);
+      Assert.DoesNotContain("mode=package", Widget(page, "property_id=1001&mode=ibe&package=false&packagelist=false"));
     }
 
     [Theory]

@@ -235,7 +235,7 @@ namespace SyriRen.QuickBook
             get
             {
                 bool show;
-                return bool.TryParse(Request.QueryString["package"], out show);
+                return bool.TryParse(Request.QueryString["package"], out show) && show;
             }
         }
         private bool ShowPackageList
@@ -243,7 +243,7 @@ namespace SyriRen.QuickBook
             get
             {
                 bool show;
-                return bool.TryParse(Request.QueryString["packagelist"], out show);
+                return bool.TryParse(Request.QueryString["packagelist"], out show) && show;
             }
         }
 
@@ -273,6 +273,7 @@ namespace SyriRen.QuickBook
 
                     if ((Request.QueryString["enabled"] == null) && (UrlReferrer.AbsoluteUri.ToLower().Contains("http://www.partner.example/support")))
                         enabled = false;
+                    Visible = enabled;
                 }
                 catch (Exception ex)
                 {
@@ -441,7 +442,7 @@ namespace SyriRen.QuickBook
             {
                 if (!SuppressJQuery)
                 {
-                    sb.AppendFormat(scriptTag, "jquery-2.1.4 .min.js");
+                    sb.AppendFormat(scriptTag, "jquery-2.1.4.min.js");
                     sb.AppendFormat(scriptTag, "jquery-ui-1.11.4.min.js");
                 }
 
@@ -531,7 +532,7 @@ namespace SyriRen.QuickBook
             sb.Append(GetFieldText("lbl" + key));
             sb.Append("</div>");
 
-            sb.Append("<div id=\"lorlazo_count_field\" class=\"lorlazo_col2\">");
+            sb.AppendFormat("<div id=\"lorlazo_{0}_field\" class=\"lorlazo_col2\">", keyLower);
             sb.AppendFormat("<select id=\"lorlazo_{0}_count\">", keyLower);
             for (int c = 1; c <= MaxCount; c++)
                 sb.Append("<option value=\"").Append(c).Append("\">").Append(c).Append("</option>");

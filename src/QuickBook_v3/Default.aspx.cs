@@ -234,7 +234,7 @@ namespace SyriRen.QuickBook_v3
             get
             {
                 bool show;
-                return (bool.TryParse(this.Request.QueryString["package"], out show));
+                return (bool.TryParse(this.Request.QueryString["package"], out show) && show);
             }
         }
         /// <summary>
@@ -245,7 +245,7 @@ namespace SyriRen.QuickBook_v3
             get
             {
                 bool show;
-                return (bool.TryParse(this.Request.QueryString["packagelist"], out show));
+                return (bool.TryParse(this.Request.QueryString["packagelist"], out show) && show);
             }
         }
         /// <summary>
@@ -279,6 +279,7 @@ namespace SyriRen.QuickBook_v3
 
                     if ((this.Request.QueryString["enabled"] == null) && this.UrlReferrer.AbsoluteUri.ToLower().Contains("http://www.booking-support.example/support"))
                         enabled = false;
+                    this.Visible = enabled;
                 }
                 catch (Exception ex)
                 {
@@ -352,7 +353,7 @@ namespace SyriRen.QuickBook_v3
             sb.Append("</div>");
             sb.AppendFormat("<div id=\"lorlazo_{0}_field\" class=\"lorlazo_col2\">", fieldDefinition);
             sb.AppendFormat("<input type=\"text\" id=\"lorlazo_{0}\" class=\"lorlazo_{0}\" />", fieldDefinition);
-            sb.Append("<span class=\"lnr lnr-calendar-full\">");
+            sb.Append("<span class=\"lnr lnr-calendar-full\"></span>");
             sb.Append("</div>");
         }
         private void AppendCbRow(ref StringBuilder sb, string key)
@@ -454,13 +455,13 @@ namespace SyriRen.QuickBook_v3
             {
                 host = string.Format("{0}:{1}", Request.Url.Host, Request.Url.Port);
             }
-            string sLibraryPath = string.Format("http://{0}/resources/js", host);
+            string sLibraryPath = string.Format("https://{0}/resources/js", host);
             string strScript = string.Format("<script type=\"text/javascript\" src=\"{0}/{{0}}\"></script>", sLibraryPath);
             if (this.Mode == WidgetModes.box)
             {
                 if (!this.SuppressJQuery)
                 {
-                    strHtml.AppendFormat(strScript, "jquery-2.1.4 .min.js");
+                    strHtml.AppendFormat(strScript, "jquery-2.1.4.min.js");
                     strHtml.AppendFormat(strScript, "jquery-ui-1.11.4.min.js");
                 }
                 if (this.SubmitMode == SubmitModes.thickbox)
