@@ -27,7 +27,7 @@ namespace SyriRen.Tests
       var day = DateTime.Today.AddDays(1);
       var table = Table("&days=3");
       Assert.Equal(new[] { "&nbsp;", "Einzelzimmer", "Doppelzimmer", "Apartment" }, table[0]);
-      Assert.Equal(new[] { day.ToString("ddd, dd.MM."), "80.00 EUR", "100.00 EUR", "-1.00 EUR" }, table[1]);
+      Assert.Equal(new[] { day.ToString("ddd, dd.MM."), "80.00 EUR", "100.00 EUR", "&nbsp;" }, table[1]);
       Assert.Equal(new[] { day.AddDays(1).ToString("ddd, dd.MM."), "80.00 EUR", "100.00 EUR", "95.00 EUR" }, table[2]);
       Assert.Equal(4, table.Length);
     }

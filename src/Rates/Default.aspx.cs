@@ -144,6 +144,7 @@ namespace SyriRen.Rates
             }
             else
             {
+                startDate = startDate.Date;
                 // A past start date is raised to today before startOffset is applied, so a
                 // negative offset can still move the range before today.
                 if (startDate < DateTime.Today)
@@ -216,9 +217,9 @@ namespace SyriRen.Rates
                         sb.AppendFormat("<td>{0}</td>", HttpUtility.HtmlEncode(date.ToString(DateFormat)));
                         foreach (var category in categories.OrderBy(x => x.OrderIndex))
                         {
-                            // A day without rows in a category prints -1.00 followed by the
-                            // currency.
-                            sb.AppendFormat("<td>{0:0.00} {1}</td>", category.GetMin(date), Property.Addresses.Booking.Currency);
+                            // A day without rows in a category gets an empty cell.
+                            var min = category.GetMin(date);
+                            sb.AppendFormat(min == -1 ? "<td>&nbsp;</td>" : "<td>{0:0.00} {1}</td>", min, Property.Addresses.Booking.Currency);
                         }
                         sb.Append("</tr>");
                     }
@@ -242,8 +243,8 @@ namespace SyriRen.Rates
             /// </summary>
             public double GetMin(DateTime date)
             {
-                // Datum must equal the date exactly, including the time part; startDate carries
-                // any time given in the request, while the fallback DateTime.Today is midnight.
+                // Datum must equal the date exactly; startDate, like the fallback DateTime.Today,
+                // is taken without its time of day.
                 var availabilities = Items.Where(d => d.Datum == date).ToList();
                 if (!availabilities.Any())
                 {
