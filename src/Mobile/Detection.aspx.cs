@@ -32,10 +32,11 @@ namespace SyriRen.Mobile
       
       var referrerParams = (Request.UrlReferrer != null) ? HttpUtility.ParseQueryString(Request.UrlReferrer.Query) : new NameValueCollection();        
       // A redirectMobileUrl parameter in the referring page's query wins over the cookie and is
-      // stored for 30 minutes; a value other than true or false throws.
-      if (!String.IsNullOrEmpty(referrerParams["redirectMobileUrl"]))
+      // stored for 30 minutes; a value other than true or false is ignored.
+      bool redirectMobileUrl;
+      if (bool.TryParse(referrerParams["redirectMobileUrl"], out redirectMobileUrl))
       {
-        redirect = Convert.ToBoolean(referrerParams["redirectMobileUrl"]);
+        redirect = redirectMobileUrl;
         cookie = cookie ?? new HttpCookie(cookieName);
         cookie.Value = redirect.ToString();
         cookie.Expires = DateTime.Now.AddMinutes(30);
