@@ -34,10 +34,10 @@ namespace SyriRen.HotelFinder {
 			
 			// Get parameters
 
-			string fOpenUrl = (Request.QueryString["r"] ?? "").Replace("!", "?").Replace("$", "&");
+			string referrerUrl = (Request.QueryString["r"] ?? "").Replace("!", "?").Replace("$", "&");
 			// The r parameter carries a URL with ! and $ in place of ? and &, restored before
 			// recording; a request without r records an empty referrer.
-			WidgetExtensions.Track(Request.QueryString["t"], Request.QueryString["p"], fOpenUrl, Request.QueryString["v"], Request.QueryString["a"], Request.QueryString["d"], Request.QueryString["b"], Request.QueryString["c"]);
+			WidgetExtensions.Track(Request.QueryString["t"], Request.QueryString["p"], referrerUrl, Request.QueryString["v"], Request.QueryString["a"], Request.QueryString["d"], Request.QueryString["b"], Request.QueryString["c"]);
 
 			// A new 1×1 bitmap has transparent pixels, so the returned image is invisible.
 			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(1, 1);

@@ -130,15 +130,15 @@ namespace SyriRen.Objects
     {
       get
       {
-        bool host = false;
+        bool isLocal = false;
         try
         {
            // Any host name containing "local" counts, and a failure to read the URL is treated as
            // not local.
-           host = Request.Url.Host.Contains("local");
+           isLocal = Request.Url.Host.Contains("local");
         }
         catch {}
-        return host;
+        return isLocal;
       }
     }
 

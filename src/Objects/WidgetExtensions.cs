@@ -83,7 +83,7 @@ namespace SyriRen.Objects
 
             if (gebTyp != ValueTypes.None)
             {
-              double tmpCharge = 0;
+              double charge = 0;
               if (gebTyp == ValueTypes.Percentage)
               {
                 var price = 0.0;
@@ -117,18 +117,18 @@ namespace SyriRen.Objects
                 if (price > 0)
                 {
                   // Percent of the price, e.g. price 120 and fee 15 give 120 * 0.15 = 18.
-                  tmpCharge = price * (gebVal / 100);
+                  charge = price * (gebVal / 100);
                 }
               }
               else if (gebTyp == ValueTypes.Fix)
               {
-                tmpCharge = gebVal;
+                charge = gebVal;
               }
 
               // Zero charges, including percentage fees with no price found, are never booked.
-              if (tmpCharge > 0)
+              if (charge > 0)
               {
-                dc.sp_DM_BudgetTracking_Add_CheckIn(guid, data.KNr, data.ChannelID, tmpCharge, _arrival);
+                dc.sp_DM_BudgetTracking_Add_CheckIn(guid, data.KNr, data.ChannelID, charge, _arrival);
               }
             }
             return true;
@@ -138,11 +138,11 @@ namespace SyriRen.Objects
         {
           try
           {
-            var ctDir = new DirectoryInfo(@"D:\domains\AppData\de.lanlavik.ibe\Logs\Log\trackingException");
+            var logDirectory = new DirectoryInfo(@"D:\domains\AppData\de.lanlavik.ibe\Logs\Log\trackingException");
             // Logging errors are swallowed so a tracking failure never breaks the page; one file
             // per day.
-            if (!ctDir.Exists) ctDir.Create();
-            File.AppendAllText(string.Format(@"{0}\tracking_{1}.log", ctDir.FullName, DateTime.Now.ToString("yyyyMMdd")),
+            if (!logDirectory.Exists) logDirectory.Create();
+            File.AppendAllText(string.Format(@"{0}\tracking_{1}.log", logDirectory.FullName, DateTime.Now.ToString("yyyyMMdd")),
             string.Format("{0} BMID:{1} Referer:{2} Exception:{3} Stacktrace {4}{5}",
               DateTime.Now, bmid, referrerParams, e.Message ?? "", e.StackTrace ?? "", Environment.NewLine));
           }
