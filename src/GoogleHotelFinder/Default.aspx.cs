@@ -100,7 +100,7 @@ namespace SyriRen.GoogleHotelFinder
                         _metaSearchInterchange = (MetaSearchInterchange) JsonConvert.DeserializeObject(json, typeof(MetaSearchInterchange));
                         _metaSearchInterchange.GUID_Tracking = _trackingId.ToString();
 
-                        if (_metaSearchInterchange.ChannelId == 30)
+                        if (_metaSearchInterchange.ChannelId == (int) InterfaceChannels.Trivago)
                         {
                             String trivagoAccountCode = "<TRIVAGO_ACCOUNT_CODE>";
                             if (Request.QueryString.AllKeys.Any(o => o == "TrivagoAccountCode"))
@@ -188,11 +188,11 @@ namespace SyriRen.GoogleHotelFinder
         {
             get
             {
-                int biemaid;
-                if ((_config == null) && (int.TryParse(Request.QueryString["bmid"], out biemaid)))
+                int bmid;
+                if ((_config == null) && (int.TryParse(Request.QueryString["bmid"], out bmid)))
                 {
                     ChannelSearchParameters channelParameter = new ChannelSearchParameters();
-                    channelParameter.UID = biemaid;
+                    channelParameter.UID = bmid;
                     channelParameter.WithDisabledChannels = false;
                     channelParameter.WithConfig = true;
                     channelParameter.FillObsoleteFields = false;
@@ -286,7 +286,6 @@ namespace SyriRen.GoogleHotelFinder
         {
             get
             {
-                var widgetId = WidgetID;
                 ds_WD_Data result = null;
                 var instance = WD_Instanz;
                 if (instance != null)
@@ -333,14 +332,13 @@ namespace SyriRen.GoogleHotelFinder
                 {
 
                     var hotelIDs = TordatorTo.ds_DM_HotelIDs;
-                    if (hotelIDs.Any(h => h.KNr == PropertyID && h.ChannelID == 38))
+                    if (hotelIDs.Any(h => h.KNr == PropertyID && h.ChannelID == (int) InterfaceChannels.TripAdvisor))
                     {
-                        var hotelID = hotelIDs.FirstOrDefault(h => h.KNr == PropertyID && h.ChannelID == 38);
+                        var hotelID = hotelIDs.FirstOrDefault(h => h.KNr == PropertyID && h.ChannelID == (int) InterfaceChannels.TripAdvisor);
                         startOver = hotelID == null ? false : hotelID.Activ ?? true;
                     }
                 }
 
-                var settings = WD_Data;
                 if (host.Contains("local"))
                 {
                     if( Environment.MachineName.ToLower() == "dev-workstation" ) {
@@ -390,7 +388,6 @@ namespace SyriRen.GoogleHotelFinder
                 }
                 if (string.IsNullOrWhiteSpace(_redirectUrl))
                 {
-                    var settings = WD_Data;
                     var _wd_settings = WD_Settings;
 
                     if (IsIbeV4)
@@ -419,13 +416,13 @@ namespace SyriRen.GoogleHotelFinder
                             {
                                 if (!string.IsNullOrWhiteSpace(toccResponseItem.Message))
                                 {
-                                    ToccResponse toccResonse = (ToccResponse)JsonConvert.DeserializeObject(toccResponseItem.Message, typeof(ToccResponse));
+                                    ToccResponse toccResponse = (ToccResponse)JsonConvert.DeserializeObject(toccResponseItem.Message, typeof(ToccResponse));
 
                                     if (_redirectUrl.Contains('?'))
                                     {
                                         urlqueryparameterDelimiter = "&";
                                     }
-                                    _redirectUrl = string.Format("{0}{1}lorlazo_meta_track_id={2}", _redirectUrl, urlqueryparameterDelimiter, toccResonse.Value);
+                                    _redirectUrl = string.Format("{0}{1}lorlazo_meta_track_id={2}", _redirectUrl, urlqueryparameterDelimiter, toccResponse.Value);
                                 }
                             }
                         }
@@ -609,10 +606,10 @@ namespace SyriRen.GoogleHotelFinder
                   r ?? (!String.IsNullOrWhiteSpace(Request.QueryString["interfaceChannelid"]) 
                         ? ((InterfaceChannels) Convert.ToInt32(Request.QueryString["interfaceChannelid"])).ToString() 
                         : ""),
-                          "0", (Request.QueryString["arrival"] ?? "").ToString(),
-                          (Request.QueryString["departure"] ?? "").ToString(),
-                          (Request.QueryString["bmid"] ?? "").ToString(), 
-                          (Request.QueryString["country"] ?? "").ToString());
+                          "0", Request.QueryString["arrival"] ?? "",
+                          Request.QueryString["departure"] ?? "",
+                          Request.QueryString["bmid"] ?? "", 
+                          Request.QueryString["country"] ?? "");
                           
 
             switch (Mode)
@@ -694,14 +691,14 @@ namespace SyriRen.GoogleHotelFinder
             if (TrackerStatus == TrackerStatusTypes.Inline)
             {
                 var widgetInfo = WidgetInfo;
-                var bootstrapButtonText = widgetInfo.Get("Label", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = GetFieldText("txtHotelFinderButton") };
-                var label = widgetInfo.Get("StylePosition", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = "fixed" };
+                var buttonText = widgetInfo.Get("Label", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = GetFieldText("txtHotelFinderButton") };
+                var position = widgetInfo.Get("StylePosition", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = "fixed" };
                 var top = widgetInfo.Get("StyleTop", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = "50%" };
                 var left = widgetInfo.Get("StyleLeft", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = "0px" };
                 var background = widgetInfo.Get("StyleColor", ContentLanguage) ?? new sp_WD_Instanz_LadenResult { Value = "#ccc" };
 
                 var widgetPositionStyle = new StringBuilder();
-                widgetPositionStyle.AppendFormat("position: {0};", label.Value);
+                widgetPositionStyle.AppendFormat("position: {0};", position.Value);
                 widgetPositionStyle.AppendFormat(" top:{0};", top.Value);
                 widgetPositionStyle.AppendFormat(" left:{0};", left.Value);
 
@@ -710,7 +707,7 @@ namespace SyriRen.GoogleHotelFinder
                 _html.AppendFormat("<div id=\"lorlazo-hotelfinder-burst-1\" style=\"background:{0}\"></div>", background.Value);
                 _html.AppendFormat("<div id=\"lorlazo-hotelfinder-burst-2\" style=\"background:{0}\"></div>", background.Value);
                 _html.AppendFormat("<div id=\"lorlazo-hotelfinder-burst-3\" style=\"background:{0}\"></div>", background.Value);
-                _html.AppendFormat("<div id=\"lorlazo-hotelfinder-anchor\" style=\"background:{0}\"><a href=\"{1}\">{2}</a></div>", background.Value, System.Web.HttpUtility.HtmlAttributeEncode(TargetUrl), bootstrapButtonText.Value);
+                _html.AppendFormat("<div id=\"lorlazo-hotelfinder-anchor\" style=\"background:{0}\"><a href=\"{1}\">{2}</a></div>", background.Value, System.Web.HttpUtility.HtmlAttributeEncode(TargetUrl), buttonText.Value);
                 _html.Append("</div>").Append("</div>");
             }
         }
