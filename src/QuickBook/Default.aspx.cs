@@ -610,17 +610,17 @@ namespace SyriRen.QuickBook
         {
             try
             {
-                var pp = Server.MapPath("/Log/QuickBook/" + Request.UrlReferrer.Host);
-                var ppp = string.Format("{0}/{1:yyyy_MM_dd}.txt", pp, DateTime.Today);
+                var logDirectory = Server.MapPath("/Log/QuickBook/" + Request.UrlReferrer.Host);
+                var logFile = string.Format("{0}/{1:yyyy_MM_dd}.txt", logDirectory, DateTime.Today);
 
-                var logk = string.Empty;
-                if (!Directory.Exists(pp))
-                    Directory.CreateDirectory(pp);
+                var log = string.Empty;
+                if (!Directory.Exists(logDirectory))
+                    Directory.CreateDirectory(logDirectory);
 
-                if (File.Exists(ppp))
-                    logk = IOFunctions.ReadFile(ppp, true);
+                if (File.Exists(logFile))
+                    log = IOFunctions.ReadFile(logFile, true);
 
-                IOFunctions.SaveFile(ppp, string.Concat(logk, DateTime.Now, " | ", message), true);
+                IOFunctions.SaveFile(logFile, string.Concat(log, DateTime.Now, " | ", message), true);
             }
             catch (Exception)
             {

@@ -381,12 +381,12 @@ namespace SyriRen.QuickBook_v3
             StringBuilder strParam = new StringBuilder();
             strParam.Append(this.RedirectUrl);
             // Scrollbar nur bei manueller höhenangabe
-            bool isInlineFrame = (string.IsNullOrEmpty(this.Request.QueryString["height"]) && this.UrlReferrer != this.Request.Url);
+            bool autoHeight = (string.IsNullOrEmpty(this.Request.QueryString["height"]) && this.UrlReferrer != this.Request.Url);
             if (this.ShowPackages)
                 strParam.Append("?mode=package");
             else if (this.ShowPackageList)
                 strParam.Append("?mode=packagelist");
-            if (isInlineFrame)
+            if (autoHeight)
                 strParam.AppendFormat("{0}parentSite={1}", (!strParam.ToString().Contains("?") ? "?" : "&"), this.UrlReferrer.AbsoluteUri.Replace('?', '!').Replace('&', ','));
 
             #region Parameter
@@ -426,7 +426,7 @@ namespace SyriRen.QuickBook_v3
             #endregion
 
             StringBuilder strHtml = new StringBuilder();
-            strHtml.AppendFormat("<iframe id=\"d21IFrame\" frameborder=\"0\" scrolling=\"{0}\" width=\"[WIDTH]\" height=\"[HEIGHT]\"", (isInlineFrame ? "no" : "auto"));
+            strHtml.AppendFormat("<iframe id=\"d21IFrame\" frameborder=\"0\" scrolling=\"{0}\" width=\"[WIDTH]\" height=\"[HEIGHT]\"", (autoHeight ? "no" : "auto"));
             strHtml.AppendFormat(" src=\"{0}\"></iframe>", HttpUtility.HtmlAttributeEncode(strParam.ToString()));
 
             if (!string.IsNullOrEmpty(this.Request.QueryString["width"]))
@@ -544,11 +544,11 @@ namespace SyriRen.QuickBook_v3
         }
         private void FillWithParam(ref StringBuilder strParam, string paramName, string rewriteKey)
         {
-            string rewrite = System.Web.HttpUtility.ParseQueryString(this.UrlReferrer.Query)[paramName] ?? this.Request.QueryString[paramName];
-            if (rewrite != null && !(paramName == "mode" && Enum.IsDefined(typeof(WidgetModes), rewrite.ToLower())))
+            string param = System.Web.HttpUtility.ParseQueryString(this.UrlReferrer.Query)[paramName] ?? this.Request.QueryString[paramName];
+            if (param != null && !(paramName == "mode" && Enum.IsDefined(typeof(WidgetModes), param.ToLower())))
             {
                 string separator = (strParam.ToString().IndexOf('?') == -1 ? "?" : "&");
-                string paramValue = string.Format("{0}{1}={2}", separator, rewriteKey ?? paramName, rewrite.Replace(',', '$'));
+                string paramValue = string.Format("{0}{1}={2}", separator, rewriteKey ?? paramName, param.Replace(',', '$'));
                 if (!strParam.ToString().ToLower().Contains(paramValue))
                     strParam.Append(paramValue);
             }
