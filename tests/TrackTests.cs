@@ -99,7 +99,7 @@ namespace SyriRen.Tests
     [InlineData("", InterfaceChannels.None)]
     public void ReferrerGivesTheChannel(string referrer, InterfaceChannels channel)
     {
-      Assert.Equal(channel, WidgetExtensions.InterfaceChannelToReferrer(referrer));
+      Assert.Equal(channel, WidgetExtensions.ReferrerToInterfaceChannel(referrer));
     }
   }
 }

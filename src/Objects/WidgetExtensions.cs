@@ -26,7 +26,7 @@ namespace SyriRen.Objects
       {
         try
         {
-          var channel = InterfaceChannelToReferrer(referrerParams);
+          var channel = ReferrerToInterfaceChannel(referrerParams);
           if (channel != InterfaceChannels.None)
           {
             // A malformed trackingId throws here and lands in the exception log before any
@@ -155,7 +155,7 @@ namespace SyriRen.Objects
       return true;
     }
 
-    public static InterfaceChannels InterfaceChannelToReferrer(string referrer)
+    public static InterfaceChannels ReferrerToInterfaceChannel(string referrer)
     {
       if (String.IsNullOrEmpty(referrer)) return InterfaceChannels.None;
 
